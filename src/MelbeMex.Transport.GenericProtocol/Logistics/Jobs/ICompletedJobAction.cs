@@ -1,0 +1,7 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public interface ICompletedJobAction : IPacketEncode
+    {
+        JobActionTypes JobActionType { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public enum JobTypes
+    {
+        Delivery,
+        Trailer,
+        Passenger,
+        Service,
+        Concrete,
+        Bin
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public enum LegActionStatus
+    {
+        NotStarted,
+        Complete,
+        CompleteWithChanges
+    }
+}

@@ -1,0 +1,30 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public enum LegActionTypes
+    {
+        PalletPickup,
+        PalletDelivery,
+        PalletQuestions,
+        Questions,
+        BinPickup,
+        BinPickupDrop,
+        BinTransferStation,
+        TagLocation,
+        Coupling,
+        Decoupling,
+        Recovery,
+        PassengerStop,
+        Pickup,
+        Deliver,
+        AddTrailer,
+        DropTrailer,
+        Service,
+        Mass,
+        Alert,
+        Container,
+        Photo,
+        Ticket,
+        ConcreteLoad,
+        ConcretePour
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public enum LegTypes
+    {
+        PassengerStop
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
+{
+    public enum PrepopulateActualWeightFlag
+    {
+        No,
+        Yes
+    }
+}
