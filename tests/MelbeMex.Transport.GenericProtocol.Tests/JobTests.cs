@@ -433,6 +433,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
             Wire.Same(job.MissedListId, receivedJob.MissedListId);
             Wire.Same(job.MiscellaneousListId, receivedJob.MiscellaneousListId);
             Assert.Equal(10.25f, receivedJob.MaxHours);
+            Assert.Equal(float.MaxValue, Wire.RoundTrip(new BinJob(), new BinJob()).MaxHours);
 
             Assert.Equal(LegActionTypes.BinPickup, receivedPickup.LegActionType);
             Assert.Equal("Glass", receivedPickup.Material);

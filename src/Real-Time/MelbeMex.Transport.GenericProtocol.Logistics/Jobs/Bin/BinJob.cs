@@ -159,9 +159,9 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
             this._maxHours = float.MaxValue;
             if (version >= LogisticsGlobals.BinJobVersion3)
             {
-                // read our max hours in hundredths of an hour
+                // read our max hours in hundredths of an hour, int.MaxValue being no limit
                 value = BaseLayer.Read4ByteInteger(data, ref index);
-                this._maxHours = (float)value / 100;
+                this._maxHours = value == int.MaxValue ? float.MaxValue : (float)value / 100;
             }
 
             // skip to the end
@@ -214,8 +214,8 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
                 // add version 3 fields
                 if (this._versionNumber >= LogisticsGlobals.BinJobVersion3)
                 {
-                    // encode as hundredths of an hour
-                    value = (int)(100 * this._maxHours);
+                    // encode as hundredths of an hour, no limit (float.MaxValue) as int.MaxValue
+                    value = this._maxHours == float.MaxValue ? int.MaxValue : (int)(100 * this._maxHours);
                     BaseLayer.Write4ByteInteger(layerData, value);
                 }
 
