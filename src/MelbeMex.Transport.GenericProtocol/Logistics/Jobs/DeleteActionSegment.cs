@@ -48,7 +48,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         {
             // set the base segment properties
             this.Version = LogisticsGlobals.ProtocolVersion;
-            this.Type = (byte)LogisticsSegmentTypes.DeleteAction;
+            this.Type = LogisticsSegmentTypes.DeleteAction;
         }
 
         /// <summary>
@@ -57,12 +57,12 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         /// <param name="segment"></param>
         public DeleteActionSegment(SegmentLayer segment)
         {
-            if (segment.Type != (byte)LogisticsSegmentTypes.DeleteAction)
+            if (segment.Type != LogisticsSegmentTypes.DeleteAction)
                 throw new Exception(String.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.DeleteAction, segment.Type));
 
             // otherwise initialize from the fields
             this.Version = segment.Version;
-            this.Type = (byte)LogisticsSegmentTypes.DeleteAction;
+            this.Type = LogisticsSegmentTypes.DeleteAction;
             this.Data = segment.Data;
 
             // decode the data

@@ -67,7 +67,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 				BaseLayer.Write4ByteInteger (stream, _jobDispatchId);
 				BaseLayer.Write4ByteInteger (stream, _odometer);
 				BaseLayer.Write4ByteInteger (stream, _totalFuel);
-				stream.WriteByte ((byte)((int)_completedAction.JobActionType));
+				stream.WriteByte ((byte)_completedAction.JobActionType);
 
 				_completedAction.Encode (stream);
 						

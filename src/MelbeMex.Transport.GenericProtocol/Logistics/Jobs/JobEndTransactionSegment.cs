@@ -35,7 +35,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         {
             // set the base segment properties
             this.Version = LogisticsGlobals.ProtocolVersion;
-            this.Type = (byte)LogisticsSegmentTypes.JobEndTransaction;
+            this.Type = LogisticsSegmentTypes.JobEndTransaction;
         }
 
         /// <summary>
@@ -44,12 +44,12 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         /// <param name="segment"></param>
         public JobEndTransactionSegment(SegmentLayer segment)
         {
-            if (segment.Type != (byte)LogisticsSegmentTypes.JobEndTransaction)
+            if (segment.Type != LogisticsSegmentTypes.JobEndTransaction)
                 throw new Exception(String.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.JobEndTransaction, segment.Type));
 
             // otherwise initialize from the fields
             this.Version = segment.Version;
-            this.Type = (byte)LogisticsSegmentTypes.JobEndTransaction;
+            this.Type = LogisticsSegmentTypes.JobEndTransaction;
             this.Data = segment.Data;
 
             // decode the data

@@ -61,7 +61,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         {
             // set the base segment properties
             this.Version = LogisticsGlobals.ProtocolVersion;
-            this.Type = (byte)LogisticsSegmentTypes.JobLegActionComplete;
+            this.Type = LogisticsSegmentTypes.JobLegActionComplete;
         }
 
         /// <summary>
@@ -70,12 +70,12 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         /// <param name="segment"></param>
         public JobLegActionCompletedSegment(SegmentLayer segment)
         {
-            if (segment.Type != (byte)LogisticsSegmentTypes.JobLegActionComplete)
+            if (segment.Type != LogisticsSegmentTypes.JobLegActionComplete)
                 throw new Exception(String.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.JobLegActionComplete, segment.Type));
 
             // otherwise initialize from the fields
             this.Version = segment.Version;
-            this.Type = (byte)LogisticsSegmentTypes.JobLegActionComplete;
+            this.Type = LogisticsSegmentTypes.JobLegActionComplete;
             this.Data = segment.Data;
 
             // decode the data

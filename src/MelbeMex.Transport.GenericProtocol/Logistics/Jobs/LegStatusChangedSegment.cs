@@ -16,14 +16,14 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         public LegStatusChangedSegment()
         {
             Version = 1;
-            Type = (int)LogisticsSegmentTypes.LegStatusChanged;
+            Type = LogisticsSegmentTypes.LegStatusChanged;
         }
 
         public LegStatusChangedSegment(SegmentLayer segment)
         {
-            if (segment.Type != (int)LogisticsSegmentTypes.LegStatusChanged) throw new Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.LegStatusChanged, segment.Type));
+            if (segment.Type != LogisticsSegmentTypes.LegStatusChanged) throw new Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.LegStatusChanged, segment.Type));
             Version = segment.Version;
-            Type = (int)LogisticsSegmentTypes.LegStatusChanged;
+            Type = LogisticsSegmentTypes.LegStatusChanged;
             Data = segment.Data;
             DecodeData();
         }

@@ -17,14 +17,14 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         public SendCreatedLegActionIdSegment()
         {
             Version = 1;
-            Type = (int)LogisticsSegmentTypes.SendCreatedLegActionId;
+            Type = LogisticsSegmentTypes.SendCreatedLegActionId;
         }
 
         public SendCreatedLegActionIdSegment(SegmentLayer segment)
         {
-            if (segment.Type != (int)LogisticsSegmentTypes.SendCreatedLegActionId) throw new System.Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.SendCreatedLegActionId, segment.Type));
+            if (segment.Type != LogisticsSegmentTypes.SendCreatedLegActionId) throw new System.Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.SendCreatedLegActionId, segment.Type));
             Version = segment.Version;
-            Type = (int)LogisticsSegmentTypes.SendCreatedLegActionId;
+            Type = LogisticsSegmentTypes.SendCreatedLegActionId;
             Data = segment.Data;
             DecodeData();
         }

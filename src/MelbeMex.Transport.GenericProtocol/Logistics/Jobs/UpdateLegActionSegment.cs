@@ -16,14 +16,14 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
         public UpdateLegActionSegment()
         {
             Version = 1;
-            Type = (int)LogisticsSegmentTypes.UpdateLegAction;
+            Type = LogisticsSegmentTypes.UpdateLegAction;
         }
 
         public UpdateLegActionSegment(SegmentLayer segment)
         {
-            if (segment.Type != (int)LogisticsSegmentTypes.UpdateLegAction) throw new System.Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.UpdateLegAction, segment.Type));
+            if (segment.Type != LogisticsSegmentTypes.UpdateLegAction) throw new System.Exception(string.Format("Can only create a segment of type {0}, not {1}", LogisticsSegmentTypes.UpdateLegAction, segment.Type));
             Version = segment.Version;
-            Type = (int)LogisticsSegmentTypes.UpdateLegAction;
+            Type = LogisticsSegmentTypes.UpdateLegAction;
             Data = segment.Data;
             DecodeData();
         }

@@ -59,8 +59,8 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.History
 			startIndex = index;
 
 			_dispatchId = BaseLayer.Read4ByteInteger(data, ref index);
-			_summaryLine1 = BaseLayer.ReadString(data, ref index, (byte)18);
-			_summaryLine2 = BaseLayer.ReadString(data, ref index, (byte)18);
+			_summaryLine1 = BaseLayer.ReadString(data, ref index, 18);
+			_summaryLine2 = BaseLayer.ReadString(data, ref index, 18);
 
 			_jobType = (JobTypes) data[index++];
 			_status = (JobStatus) data[index++];
@@ -75,8 +75,8 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.History
 			using (MemoryStream tmpStream = new MemoryStream())
 			{
 				BaseLayer.Write4ByteInteger(tmpStream, _dispatchId);
-				BaseLayer.WriteString(tmpStream, _summaryLine1, (byte)18);
-				BaseLayer.WriteString(tmpStream, _summaryLine2, (byte)18);
+				BaseLayer.WriteString(tmpStream, _summaryLine1, 18);
+				BaseLayer.WriteString(tmpStream, _summaryLine2, 18);
 
 				tmpStream.WriteByte((byte) _jobType);
 				tmpStream.WriteByte((byte) _status);
