@@ -129,8 +129,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
 
             // read our fields
             this._prepopulateActualWeight = (PrepopulateActualWeightFlag)data[index++];
-            int value;
-            value = BaseLayer.Read4ByteInteger(data, ref index);
+            int value = BaseLayer.Read4ByteInteger(data, ref index);
             this._weighbridgeTolerance = (float)value / 100;
 
             // tolerance error
@@ -191,8 +190,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
                 layerData.WriteByte((byte)this._prepopulateActualWeight);
 
                 // encode as hundredths of a tonne, so as to retain precision
-                int value;
-                value = (int)(10 * 10 * this._weighbridgeTolerance);
+                int value = (int)(100 * this._weighbridgeTolerance);
                 BaseLayer.Write4ByteInteger(layerData, value);
 
                 // tolerance is an error
