@@ -43,7 +43,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 
 		public JobActionCompletedSegment()
 		{
-			Version = 1;
+			Version = LogisticsGlobals.ProtocolVersion;
 			Type = LogisticsSegmentTypes.JobActionComplete;
 		}
 

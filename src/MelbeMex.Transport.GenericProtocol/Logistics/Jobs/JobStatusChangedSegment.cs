@@ -23,7 +23,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 
 		public JobStatusChangedSegment()
 		{
-			Version = 1;
+			Version = LogisticsGlobals.ProtocolVersion;
 			Type = LogisticsSegmentTypes.JobStatusChanged;
 		}
 

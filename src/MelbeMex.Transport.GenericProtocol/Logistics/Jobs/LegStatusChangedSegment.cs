@@ -15,7 +15,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 
         public LegStatusChangedSegment()
         {
-            Version = 1;
+            Version = LogisticsGlobals.ProtocolVersion;
             Type = LogisticsSegmentTypes.LegStatusChanged;
         }
 

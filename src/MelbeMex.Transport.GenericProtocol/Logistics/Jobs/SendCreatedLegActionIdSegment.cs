@@ -16,7 +16,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 
         public SendCreatedLegActionIdSegment()
         {
-            Version = 1;
+            Version = LogisticsGlobals.ProtocolVersion;
             Type = LogisticsSegmentTypes.SendCreatedLegActionId;
         }
 

@@ -15,7 +15,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs
 
         public UpdateLegActionSegment()
         {
-            Version = 1;
+            Version = LogisticsGlobals.ProtocolVersion;
             Type = LogisticsSegmentTypes.UpdateLegAction;
         }
 

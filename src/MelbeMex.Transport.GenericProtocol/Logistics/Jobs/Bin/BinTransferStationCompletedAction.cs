@@ -88,7 +88,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
 
         #region constructors
 
-        private int _versionNumber = 2;
+        private int _versionNumber = LogisticsGlobals.BinTransferStationCompletedActionVersion2;
         public BinTransferStationCompletedAction()
             : base()
         {

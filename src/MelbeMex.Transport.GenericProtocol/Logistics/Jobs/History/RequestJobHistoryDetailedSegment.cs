@@ -17,7 +17,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.History
 
 		public RequestJobHistoryDetailedSegment()
 		{
-			Version = 1;
+			Version = LogisticsGlobals.ProtocolVersion;
 			Type = LogisticsSegmentTypes.RequestJobHistoryDetailed;
 		}
 

@@ -38,7 +38,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.History
 
 		public SendJobHistorySegment()
 		{
-			Version = 1;
+			Version = LogisticsGlobals.ProtocolVersion;
 			Type = LogisticsSegmentTypes.SendJobHistory;
 
 			_jobHistory = new List<JobHistory>();
