@@ -20,7 +20,7 @@ using Xunit;
 namespace MelbeMex.Transport.GenericProtocol.Tests
 {
     /// <summary>
-    /// One test for each job of the library (J1 to J19)
+    /// One test for each job of the library
     /// </summary>
     public class JobTests
     {
@@ -28,7 +28,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         static readonly DateTime End = new DateTime(2026, 12, 1, 9, 45, 5);
 
         [Fact]
-        public void J1_LegStatusChanged()
+        public void LegStatusChanged()
         {
             LegStatusChangedSegment sent = new LegStatusChangedSegment { JobDispatchId = 501, LegId = 7, Status = LegStatus.Arrived };
 
@@ -40,7 +40,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J2_SendCreatedLegActionId()
+        public void SendCreatedLegActionId()
         {
             SendCreatedLegActionIdSegment sent = new SendCreatedLegActionIdSegment { JobDispatchId = 501, LegId = 7, OriginalLegActionId = -3, LegActionId = 9001 };
 
@@ -113,7 +113,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
 
         [Theory]
         [MemberData(nameof(LegActionRows))]
-        public void J3_UpdateLegAction_EveryLegActionType(LegAction action, CompletedAction completed)
+        public void UpdateLegAction_EveryLegActionType(LegAction action, CompletedAction completed)
         {
             Fill(action, LegActionStatus.CompleteWithChanges);
             Fill(completed);
@@ -141,7 +141,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
 
         [Theory]
         [MemberData(nameof(CompletedActionRows))]
-        public void J4_JobLegActionCompleted_EveryLegActionType(CompletedAction completed)
+        public void JobLegActionCompleted_EveryLegActionType(CompletedAction completed)
         {
             Fill(completed);
             JobLegActionCompletedSegment sent = new JobLegActionCompletedSegment { JobDispatchId = 501, LegId = 7, CompletedAction = completed, Odometer = 152000, TotalFuel = 420 };
@@ -175,7 +175,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
 
         [Theory]
         [MemberData(nameof(JobActionRows))]
-        public void J5_JobActionCompleted_EveryJobActionType(CompletedJobAction completed)
+        public void JobActionCompleted_EveryJobActionType(CompletedJobAction completed)
         {
             JobActionCompletedSegment sent = new JobActionCompletedSegment { JobDispatchId = 501, CompletedAction = completed, Odometer = 152000, TotalFuel = 420 };
 
@@ -191,7 +191,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J6_JobActionStatusChanged()
+        public void JobActionStatusChanged()
         {
             JobActionStatusChangedSegment sent = new JobActionStatusChangedSegment { JobDispatchId = 501, ActionId = 12, ActionType = JobActionTypes.Delay, ActionStatus = JobActionStatus.Complete };
 
@@ -204,7 +204,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J7_JobStatusChanged()
+        public void JobStatusChanged()
         {
             JobStatusChangedSegment sent = new JobStatusChangedSegment { JobDispatchId = 501, Status = JobStatus.Started };
 
@@ -215,7 +215,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J8_RequestJobHistoryDetailed()
+        public void RequestJobHistoryDetailed()
         {
             RequestJobHistoryDetailedSegment sent = new RequestJobHistoryDetailedSegment { DispatchId = 501 };
 
@@ -225,7 +225,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J9_SendJobHistory()
+        public void SendJobHistory()
         {
             SendJobHistorySegment sent = new SendJobHistorySegment { DriverId = 88, StartTime = Start, EndTime = End };
             sent.JobHistory.Add(new JobHistory { DispatchId = 501, SummaryLine1 = "Bin run", SummaryLine2 = "North", JobType = JobTypes.Bin, Status = JobStatus.Complete });
@@ -248,7 +248,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J10_DeleteAction()
+        public void DeleteAction()
         {
             DeleteActionSegment sent = new DeleteActionSegment { AllocationId = 3, DispatchId = 501, LegId = 7, LegType = LegTypes.PassengerStop, ActionId = 70 };
 
@@ -263,7 +263,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J11_JobEndTransaction()
+        public void JobEndTransaction()
         {
             JobEndTransactionSegment sent = new JobEndTransactionSegment { DispatchId = 501 };
 
@@ -283,7 +283,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J12_DeliveryJobAndItsItems()
+        public void DeliveryJobAndItsItems()
         {
             DeliveryJob job = new DeliveryJob
             {
@@ -321,7 +321,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J13_TrailerJobAndItsTrailerActions()
+        public void TrailerJobAndItsTrailerActions()
         {
             TrailerJob job = new TrailerJob { AutoComplete = true };
             TrailerLegAction add = new TrailerLegAction { LegActionType = LegActionTypes.AddTrailer, TrailerId = 31, Title = "Hitch" };
@@ -337,7 +337,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J14_PassengerJobStopsAndStopActions()
+        public void PassengerJobStopsAndStopActions()
         {
             List<PassengerListItem> lists = new List<PassengerListItem> { new PassengerListItem { ZoneToken = 1, ListToken = 10 }, new PassengerListItem { ZoneToken = 2, ListToken = 20 } };
             PassengerJob job = new PassengerJob { PassengerStopListId = new ListId(1, 9), PassengerLists = lists, CreateManualStops = true, MinDistanceBetweenStops = 150, DefaultRadiusForStop = 75 };
@@ -378,7 +378,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J15_ServiceJobAndItsPartsLists()
+        public void ServiceJobAndItsPartsLists()
         {
             ServiceJob job = new ServiceJob();
             job.PartsListForDispatch.Add(new ListId(1, 30));
@@ -396,7 +396,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J16_BinJobPickupsDropsAndTransferStations()
+        public void BinJobPickupsDropsAndTransferStations()
         {
             BinJob job = new BinJob
             {
@@ -485,7 +485,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J17_ConcreteJobLoadsAndPours()
+        public void ConcreteJobLoadsAndPours()
         {
             ConcreteJob job = new ConcreteJob { OnSiteTime = 90, CompleteJobWhenAllLegsAreComplete = false };
             ProductLegAction load = new ProductLegAction { LegActionType = LegActionTypes.ConcreteLoad, Products = Products() };
@@ -506,7 +506,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J18_JobActionsAndAlerts()
+        public void JobActionsAndAlerts()
         {
             QuestionsJobAction questions = new QuestionsJobAction(JobActionTypes.DispatchedQuestion) { QuestionListId = new ListId(1, 70), DispatchId = 501, JobActionId = 12, Title = "Check load" };
             AdditionalInfoJobAction info = new AdditionalInfoJobAction();
@@ -548,7 +548,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         }
 
         [Fact]
-        public void J19_StatusChangeEvents()
+        public void StatusChangeEvents()
         {
             LegAction legAction = new LegAction();
             JobAction jobAction = new JobAction();
