@@ -80,12 +80,16 @@ namespace MelbeMex.Transport.GenericProtocol
         }
 
         /// <summary>
-        /// Writes a length byte and then the UTF-8 bytes of the text, keeping at most maxBytes of them
+        /// Writes a length byte and then the UTF-8 bytes of the text, keeping at most maxBytes of them and no part of a character
         /// </summary>
         public static void WriteString(MemoryStream stream, string value, byte maxBytes)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(value);
             int length = Math.Min(bytes.Length, maxBytes);
+            while (length < bytes.Length && (bytes[length] & 0xC0) == 0x80)
+            {
+                length--;
+            }
             stream.WriteByte((byte)length);
             stream.Write(bytes, 0, length);
         }

@@ -73,10 +73,12 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
         [Fact]
         public void BaseLayer_StringIsCutAtItsMaxBytes()
         {
-            byte[] data = Written(delegate (MemoryStream s) { BaseLayer.WriteString(s, "Warehouse 12", 9); BaseLayer.WriteBool(s, true); });
+            byte[] data = Written(delegate (MemoryStream s) { BaseLayer.WriteString(s, "Warehouse 12", 9); BaseLayer.WriteString(s, "Zürich", 2); BaseLayer.WriteBool(s, true); });
 
             int index = 0;
             Assert.Equal("Warehouse", BaseLayer.ReadString(data, ref index, 9));
+            // never a part of a character: the first two bytes would split the ü
+            Assert.Equal("Z", BaseLayer.ReadString(data, ref index, 2));
             Assert.True(BaseLayer.ReadBool(data, ref index));
             Assert.Equal(data.Length, index);
         }
