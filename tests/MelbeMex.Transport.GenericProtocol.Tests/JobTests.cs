@@ -59,7 +59,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
 
         static List<Product> Products()
         {
-            return new List<Product> { new Product { Name = "N32", Quantity = 6.5f }, new Product { Name = "Slump 80", Quantity = 0.25f } };
+            return new List<Product> { new Product { Name = "N32", Quantity = 6.5f }, new Product { Name = "Slump 80", Quantity = 0.25f }, new Product { Name = "Fly ash", Quantity = 1.17f } };
         }
 
         // a row a leg action type: the leg action and the completed action a sender builds for it
@@ -434,6 +434,9 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
             Wire.Same(job.MiscellaneousListId, receivedJob.MiscellaneousListId);
             Assert.Equal(10.25f, receivedJob.MaxHours);
             Assert.Equal(float.MaxValue, Wire.RoundTrip(new BinJob(), new BinJob()).MaxHours);
+            BinJob hundredths = Wire.RoundTrip(new BinJob { WeighbridgeTolerance = 0.53f, MaxHours = 2.09f }, new BinJob());
+            Assert.Equal(0.53f, hundredths.WeighbridgeTolerance);
+            Assert.Equal(2.09f, hundredths.MaxHours);
 
             Assert.Equal(LegActionTypes.BinPickup, receivedPickup.LegActionType);
             Assert.Equal("Glass", receivedPickup.Material);
@@ -467,6 +470,7 @@ namespace MelbeMex.Transport.GenericProtocol.Tests
             Assert.Equal(LegActionTypes.BinTransferStation, receivedTipped.LegActionType);
             Assert.Equal("WB-7", receivedTipped.WeighbridgeDocket);
             Assert.Equal(0.75f, receivedTipped.Hours);
+            Assert.Equal(1.05f, Wire.RoundTrip(new BinTransferStationCompletedAction { Hours = 1.05f }, new BinTransferStationCompletedAction()).Hours);
             Assert.Equal(4100, receivedTipped.WeightKg);
             Wire.Same(tipped.TransferStationGroup, receivedTipped.TransferStationGroup);
             Assert.Equal(2, receivedTipped.TransferStationId);

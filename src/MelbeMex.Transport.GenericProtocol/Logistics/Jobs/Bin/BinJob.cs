@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.IO;
 using MelbeMex.Transport.GenericProtocol.Logistics.Lists;
@@ -190,7 +191,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
                 layerData.WriteByte((byte)this._prepopulateActualWeight);
 
                 // encode as hundredths of a tonne, so as to retain precision
-                int value = (int)(100 * this._weighbridgeTolerance);
+                int value = (int)Math.Round(100 * this._weighbridgeTolerance);
                 BaseLayer.Write4ByteInteger(layerData, value);
 
                 // tolerance is an error
@@ -213,7 +214,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
                 if (this._versionNumber >= LogisticsGlobals.BinJobVersion3)
                 {
                     // encode as hundredths of an hour, no limit (float.MaxValue) as int.MaxValue
-                    value = this._maxHours == float.MaxValue ? int.MaxValue : (int)(100 * this._maxHours);
+                    value = this._maxHours == float.MaxValue ? int.MaxValue : (int)Math.Round(100 * this._maxHours);
                     BaseLayer.Write4ByteInteger(layerData, value);
                 }
 

@@ -169,7 +169,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Bin
                 BaseLayer.WriteString(layerData, this._weighbridgeDocket, BaseLayer.MaxStringBytes64Bytes);
 
                 // write hours in hundredths of an hour
-                int value = (int)(this._hours * 100);
+                int value = (int)Math.Round(this._hours * 100);
                 BaseLayer.Write4ByteInteger(layerData, value);
 
                 // encode weight in kg

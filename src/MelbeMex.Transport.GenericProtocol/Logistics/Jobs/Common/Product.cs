@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Common
@@ -37,7 +38,7 @@ namespace MelbeMex.Transport.GenericProtocol.Logistics.Jobs.Common
             using (MemoryStream newStream = new MemoryStream())
             {
                 BaseLayer.WriteString(newStream, _name, BaseLayer.MaxStringBytes64Bytes);
-                BaseLayer.Write4ByteInteger(newStream, (int)(100 * _quantity));
+                BaseLayer.Write4ByteInteger(newStream, (int)Math.Round(100 * _quantity));
 
                 BaseLayer.WriteMoreFlag(stream, _versionNumber);
                 BaseLayer.WriteMoreFlag(stream, (int)newStream.Length);
